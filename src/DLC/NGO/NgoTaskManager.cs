@@ -38,6 +38,10 @@ namespace DLC.NGO
 
         public static TimerLoop.Type timerLoopType = TimerLoop.Type.CURR_DAY;
 
+        public NgoTaskManager()
+        {
+        }
+
         public NgoTaskManager(SerializationInfo info, StreamingContext contex)
         {
         }
@@ -52,7 +56,7 @@ namespace DLC.NGO
             OrganizationsAwaitingForNewTask = new List<Organization>();
             if (Instance != null)
             {
-                GlobalManager.Instance.timer.ReleaseObjectToUpdate(this, timerLoopType);
+                GlobalManager.Instance.timer.ReleaseObjectToUpdate(Instance, timerLoopType);
                 DestroyImmediate(Instance.gameObject);
             }
             DontDestroyOnLoad(this);
@@ -66,11 +70,11 @@ namespace DLC.NGO
         }
         
         /// <summary>
-        /// The list is assigned to the parameter only, so the caller's list is never changed.
+        /// The caller's list is emptied, then filled with the tasks of every data asset.
         /// </summary>
         public static void TransferTaskDataToTaskList(List<NgoTaskData> dataList, List<OrganizationTask> taskList)
         {
-            taskList = new List<OrganizationTask>();
+            taskList.Clear();
             foreach (NgoTaskData ngoTaskData in dataList)
             {
                 taskList.AddRange(ngoTaskData.organizationTasks);
@@ -121,11 +125,11 @@ namespace DLC.NGO
             }
 
             // Iterates over a copy because both branches remove items. An ignored organization is
-            // removed, but the second check still runs for it afterwards.
+            // removed and gets no task.
             foreach (var org in OrganizationsAwaitingForNewTask.ToArray())
             {
                 if (org.OrganizationState == Organization.EOrganizationState.IGNORED) OrganizationsAwaitingForNewTask.Remove(org);
-                if (currTime >= org.DayWhenNextTaskPickIsAvailable && PickNewTask(org)) OrganizationsAwaitingForNewTask.Remove(org);
+                else if (currTime >= org.DayWhenNextTaskPickIsAvailable && PickNewTask(org)) OrganizationsAwaitingForNewTask.Remove(org);
             }
         }
 
@@ -276,6 +280,7 @@ namespace DLC.NGO
 
         public void RemoveTasks(Organization organization, List<String> tasksIds)
         {
+            organization.TaskList.RemoveAll(task => tasksIds.Contains(task.uniqueId));
         }
         
         /// <summary>

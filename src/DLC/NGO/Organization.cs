@@ -211,8 +211,7 @@ namespace DLC.NGO
         }
 
         /// <summary>
-        /// Order matters here. State is set first because the RelationWithPlayer setter below reads
-        /// it to decide whether a gain is allowed and whether to reload modifiers.
+        /// State is set first; the relation is then restored as saved.
         /// </summary>
         public void LoadValues(OrganizationSavedState savedState)
         {
@@ -248,9 +247,9 @@ namespace DLC.NGO
             }
 
             DayWhenActivated = savedState.DayWhenActivated;
-            // When the organization is not active, this only takes effect if the saved value is
-            // lower than the current one.
-            RelationWithPlayer = savedState.RelationWithPlayer;
+            // Set directly, not through RelationWithPlayer, so the saved value is kept in every
+            // state; active modifiers are applied after the load.
+            organizationRelations.ParameterValue = savedState.RelationWithPlayer;
             DayWhenNextTaskPickIsAvailable = savedState.DayWhenNextTaskPickIsAvailable;
             DayWhenUnignoreIsPossible = savedState.DayWhenUnignoreIsPossible;
             finishedUniqueTasksIds = new List<string>(savedState.FinishedUniqueTasks);
@@ -331,11 +330,11 @@ namespace DLC.NGO
             }
         }
 
-        public void ApplyTaskPickCooldown(bool wasResign)
+        public void ApplyTaskPickCooldown(bool isResignTask = false)
         {
             // Sets a cooldown measured in timer days from today: the resign cooldown after a
             // resignation, otherwise the completion cooldown.
-            DayWhenNextTaskPickIsAvailable = GlobalManager.Instance.timer.CurrTime + (wasResign ? taskPickOnResignCooldown : taskPickOnCompleteCooldown);
+            DayWhenNextTaskPickIsAvailable = GlobalManager.Instance.timer.CurrTime + (isResignTask ? taskPickOnResignCooldown : taskPickOnCompleteCooldown);
         }
 
         /// <summary>

@@ -113,7 +113,7 @@ namespace DLC.NGO
                     return;
                 }
 
-                NgoTaskManager.Instance.SetTaskForOrganization(organization, value.Value, false, force:true);
+                NgoTaskManager.Instance.SetTaskForOrganization(organization, value.Value, false, forceSelectTargets:true);
             }
         }
 
@@ -146,8 +146,8 @@ namespace DLC.NGO
         }
         
         /// <summary>
-        /// The comparison is true once the cooldown has passed. So hasCooldown == true matches when
-        /// a pick is available. It throws if the id is unknown.
+        /// The comparison is true while the cooldown runs. So hasCooldown == true matches until the
+        /// next pick is available. It throws if the id is unknown.
         /// </summary>
         [UseOrganizationId]
         [ConditionDescription(isArg4Hidden:true)]
@@ -158,7 +158,7 @@ namespace DLC.NGO
             Organization organization = NgoManager.Instance.GetOrganization(organizationId);
             int currDay = GlobalManager.Instance.timer.CurrTime;
 
-            result = currDay >= organization.DayWhenNextTaskPickIsAvailable;
+            result = currDay < organization.DayWhenNextTaskPickIsAvailable;
 
             return result == hasCooldown;
         }

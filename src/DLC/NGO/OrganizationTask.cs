@@ -65,6 +65,7 @@ namespace DLC.NGO
             newTask.DisableResign = this.DisableResign;
             newTask.ShowTasksWindow = this.ShowTasksWindow;
             newTask.specificForCountry = this.specificForCountry;
+            newTask.specificCountrytId = this.specificCountrytId;
 
             newTask.TargetPlayerSelection = this.TargetPlayerSelection;
             newTask.TargetPlayerSelectionId = this.TargetPlayerSelectionId;
@@ -109,6 +110,7 @@ namespace DLC.NGO
             this.DisableResign = source.DisableResign;
             this.ShowTasksWindow = source.ShowTasksWindow;
             this.specificForCountry = source.specificForCountry;
+            this.specificCountrytId = source.specificCountrytId;
 
             this.TargetPlayerSelection = source.TargetPlayerSelection;
             this.TargetPlayerSelectionId = source.TargetPlayerSelectionId;

@@ -1,0 +1,7 @@
+/// <summary>
+/// An object the timer ticks once per step of its loop.
+/// </summary>
+public interface ITick
+{
+    void Tick();
+}
