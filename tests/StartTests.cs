@@ -10,6 +10,7 @@ public class StartTests
     {
         Scene scene = Scene.Play();
         scene.NgoManager.OnEachDayWithoutNgoEventChanceIncreaseCurve = new AnimationCurve();
+        scene.NgoManager.BaseChanceToNgoEvent = 0;
         Organization green = scene.NgoManager.GetOrganization("GREEN");
         Organization red = scene.NgoManager.GetOrganization("RED");
 
