@@ -25,6 +25,7 @@ public static class Program
         debugWindow.eventIdText.text = "NGO_THANKS";
         Console.WriteLine("Debug window starts {0}", debugWindow.EventId);
         debugWindow.TriggerEvent();
+        Scene.RunDays(1);
         Print(scene);
 
         scene.Buildings.SpawnMenu();
