@@ -14,8 +14,8 @@ namespace UnityEngine
         public string name;
 
         /// <summary>
-        /// A component is cloned with its whole game object; references between the clone's
-        /// components point to the copies, as in the engine.
+        /// A component is cloned with its game object (not its children); references between the
+        /// clone's components point to the copies, as in the engine.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -391,15 +391,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The console is the log: messages go to standard output, errors to standard error.
+    /// The console is the log: errors go to standard error.
     /// </summary>
     public static class Debug
     {
-        public static void Log(object message)
-        {
-            Console.WriteLine(message);
-        }
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: {0}", message);
