@@ -16,10 +16,7 @@ public class EventManager : ITick
 
     public void AddEventToGlobalList(WorldEvent worldEvent)
     {
-        if (!globalEvents.Contains(worldEvent))
-        {
-            globalEvents.Add(worldEvent);
-        }
+        AddOnce(globalEvents, worldEvent);
     }
 
     /// <summary>
@@ -113,13 +110,13 @@ public class EventManager : ITick
         GlobalPlayer player = GlobalManager.Instance.Player;
         foreach (NgoEvent ngoEvent in ngoTriggerEvents.ToArray())
         {
-            StartNgoEvent(ngoEvent, player);
+            StartNgoEvent(ngoEvent, player, true);
         }
 
         List<NgoEvent> availableEvents = ngoRandomEvents.FindAll(ngoEvent => AreConditionsFulfilled(ngoEvent, player));
         if (availableEvents.Count > 0 && Random.Range(0, 100) < ngoManager.BaseChanceToNgoEvent + ngoManager.RandomEventDrawFailBonusChance)
         {
-            StartNgoEvent(availableEvents[Random.Range(0, availableEvents.Count)], player);
+            StartNgoEvent(availableEvents[Random.Range(0, availableEvents.Count)], player, false);
             ngoManager.IntervalWithNgoEventDrawFail = 0;
         }
         else
@@ -128,9 +125,9 @@ public class EventManager : ITick
         }
     }
 
-    private void StartNgoEvent(NgoEvent ngoEvent, GlobalPlayer player)
+    private void StartNgoEvent(NgoEvent ngoEvent, GlobalPlayer player, bool checkConditions)
     {
-        if (StartEvent(ngoEvent, player, true) && ngoEvent.applyOnlyOnce)
+        if (StartEvent(ngoEvent, player, checkConditions) && ngoEvent.applyOnlyOnce)
         {
             ngoTriggerEvents.Remove(ngoEvent);
             ngoRandomEvents.Remove(ngoEvent);
@@ -177,11 +174,11 @@ public class EventManager : ITick
         return worldEvent.conditions.TrueForAll(condition => condition.IsFulfilled(player, organizationId));
     }
 
-    private static void AddOnce(List<NgoEvent> ngoEvents, NgoEvent ngoEvent)
+    private static void AddOnce<T>(List<T> events, T worldEvent)
     {
-        if (!ngoEvents.Contains(ngoEvent))
+        if (!events.Contains(worldEvent))
         {
-            ngoEvents.Add(ngoEvent);
+            events.Add(worldEvent);
         }
     }
 
