@@ -67,25 +67,17 @@ public class StartTests
     }
 
     [Fact]
-    public void PressingVStopsTheNgoTicksUntilPressedAgain()
+    public void PressingVInAReleaseBuildLeavesTheNgoTicksRunning()
     {
         Scene scene = Scene.Play();
         scene.NgoManager.CheckNgoEventInterval = 1000;
         scene.NgoManager.ActivateOrganization("GREEN");
         scene.NgoManager.IgnoreOrganization("GREEN");
-        try
-        {
-            Host.PressKey(KeyCode.V);
-            Scene.RunDays(31);
-            Assert.True(NgoManager.IsNgoDisabled);
-            Assert.Equal(75, scene.NgoManager.GetOrganization("GREEN").RelationWithPlayer);
-        }
-        finally
-        {
-            Host.PressKey(KeyCode.V);
-            Host.Frame(0);
-        }
+
+        Host.PressKey(KeyCode.V);
+        Scene.RunDays(31);
         Assert.False(NgoManager.IsNgoDisabled);
+        Assert.Equal(70, scene.NgoManager.GetOrganization("GREEN").RelationWithPlayer);
     }
 
     [Fact]

@@ -141,6 +141,12 @@ public class TaskTests : IDisposable
         Assert.Contains("NOBODY", apply("NOBODY", "RED_TASK_AID"));
         apply("RED", "NO_TASK");
         Assert.Empty(NgoTaskManager.Instance.ActiveNgoTasksDictionary);
+
+        // Restored from a save: the saved target player is kept and no notification is made.
+        red.TaskList[0].TargetPlayerSelection = true;
+        NgoTaskManager.Instance.SetTaskForOrganization(red, "RED_TASK_AID", true, false, 2);
+        Assert.Equal(2, NgoTaskManager.Instance.ActiveNgoTasksDictionary[red].TargetPlayer.Id);
+        Assert.Single(GlobalManager.Instance.notificationCenter.Notifications);
     }
 
     [Fact]

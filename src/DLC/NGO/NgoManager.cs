@@ -16,11 +16,14 @@ namespace DLC.NGO
     [System.Serializable]
     public class NgoManager : MonoBehaviour, ITick, IInitializable
     {
+        // The V key toggles NGOs only in the editor and development builds.
         void Update() {
+#if UNITY_EDITOR || DEVELOPMENT_BUILD
             if (Input.GetKeyDown(KeyCode.V)) {
                 IsNgoDisabled = !IsNgoDisabled;
                 Debug.LogErrorFormat("IsNgoDisabled:{0}", IsNgoDisabled);
             }
+#endif
         }
 
         /// <summary>

@@ -176,6 +176,8 @@ namespace DLC.NGO
         /// </summary>
         public void SetTaskForOrganization(Organization organization, string taskId, bool isLoadGame, bool forceSelectTargets, Int32 TargetPlayerId = -1, String TargetProvinceId = "")
         {            
+            OrganizationTask replacedTask;
+            if (ActiveNgoTasksDictionary.TryGetValue(organization, out replacedTask)) replacedTask.IsActive = false;
             ActiveNgoTasksDictionary.Remove(organization);
             
             //creating task list with common tasks and specific organization tasks
@@ -210,7 +212,10 @@ namespace DLC.NGO
             // first.
             ActiveNgoTasksDictionary.Add(organization, pickedTask);
 
-            ShowNotification(pickedTask.title);
+            // A task restored from a save keeps its saved target and comes back without a
+            // notification.
+            if (isLoadGame) pickedTask.SelectTargetPlayer(GlobalManager.Instance.Player, TargetPlayerId);
+            else ShowNotification(pickedTask.title);
 
             NgoManager.isAnyOrganizationChanged = true;
             organization.ReloadView();
