@@ -13,7 +13,7 @@ public class RandomColors
 
     private RandomColors()
     {
-        CrateColors();
+        CreateColors();
     }
 
     public static RandomColors Instance {
@@ -47,7 +47,7 @@ public class RandomColors
         return randomColor;
     }
 
-    private void CrateColors() {
+    private void CreateColors() {
 
         if (colors == null) {
             colors = new List<Color>();

@@ -32,8 +32,8 @@ namespace DLC.NGO
         /// </summary>
         public void Refresh()
         {
-            EventManager estMgr = GlobalManager.Instance.events;
-            estMgr.ClearNgoEventsLists();
+            EventManager eventManager = GlobalManager.Instance.events;
+            eventManager.ClearNgoEventsLists();
             
             foreach(Organization organization in Organizations) {
                 // Appear events are stamped with their owner's id here; the flag below makes each
@@ -41,8 +41,8 @@ namespace DLC.NGO
                 organization.appearEvent.organizationId = organization.organizationId;
                 organization.appearEvent.applyOnlyOnce = true;
                 
-                if(organization.isAppearEventRandom) estMgr.AddNgoRandomEvent(organization.appearEvent);
-                else estMgr.AddNgoTriggerEvent(organization.appearEvent);
+                if(organization.isAppearEventRandom) eventManager.AddNgoRandomEvent(organization.appearEvent);
+                else eventManager.AddNgoTriggerEvent(organization.appearEvent);
             }
             // Common events are added after the per-organization appear events, into the same
             // cleared lists.
