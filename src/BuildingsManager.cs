@@ -28,8 +28,7 @@ public class BuildingsManager : MonoBehaviour
     public ProvinceBuilding GetBuilding(string buildingId)
     {
         // Returns null when no building matches; with duplicate ids, the first in the list wins.
-        ProvinceBuilding building = AvailableBuildings.Find (obj => obj.BuildingId == buildingId);
-        return building;
+        return AvailableBuildings.Find (obj => obj.BuildingId == buildingId);
     }
 
     public ProvinceBuildingEffectSettings GetEffectSettings (ProvinceBuildingEffectType effectType)

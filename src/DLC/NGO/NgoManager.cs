@@ -165,11 +165,7 @@ namespace DLC.NGO
                             task.IsActive = false;
                         }
 
-                        // This instance is discarded at once, because the next line overwrites the
-                        // reference with the result of CreateCopy.
-                        NgoTaskData copyNgoTask = ScriptableObject.CreateInstance<NgoTaskData>();
-                        copyNgoTask = ngoTaskData.CreateCopy();
-                        commonOrganizationTasks.AddRange(copyNgoTask.organizationTasks);
+                        commonOrganizationTasks.AddRange(ngoTaskData.CreateCopy().organizationTasks);
                     }
                 }
 
@@ -295,8 +291,7 @@ namespace DLC.NGO
         /// </summary>
         public NgoManagerState GetNgoManagerState()
         {
-            NgoManagerState state = new NgoManagerState();
-            return state;
+            return new NgoManagerState();
         }
 
         void OnDestroy()
@@ -342,8 +337,6 @@ namespace DLC.NGO
         /// </summary>
         public void FinishLoading()
         {
-            GlobalPlayer player = GlobalManager.Instance.Player;
-
             foreach (Organization organization in Organizations)
             {
                 organization.EvaluateOrganizationStateAfterLoad();
@@ -395,8 +388,7 @@ namespace DLC.NGO
 
         public Organization GetOrganization(string organizationId)
         {
-            Organization organization = Organizations.Find(org => org.organizationId == organizationId);
-            return organization;
+            return Organizations.Find(org => org.organizationId == organizationId);
         }
 
         public bool GetIsAnyOrganizationActive()
@@ -433,8 +425,6 @@ namespace DLC.NGO
         IEnumerator LateRelationsLoadHack(List<EffectValue> organizationModifiers, Organization organization)
         {
             yield return new WaitForSeconds(0.1f);
-
-            GlobalPlayer Player = GlobalManager.Instance.Player;
 
             foreach (EffectValue effectValue in organizationModifiers)
             {

@@ -106,9 +106,7 @@ namespace DLC.NGO
                             task.IsActive = false;
                         }
 
-                        NgoTaskData relatedTaskData = ScriptableObject.CreateInstance<NgoTaskData>();
-                        relatedTaskData = taskData.CreateCopy();
-                        tasksList.AddRange(relatedTaskData.organizationTasks);
+                        tasksList.AddRange(taskData.CreateCopy().organizationTasks);
                     }
                 }
 
@@ -215,8 +213,6 @@ namespace DLC.NGO
         /// </summary>
         public void LoadValues(OrganizationSavedState savedState)
         {
-            NgoManager ngoManager = NgoManager.Instance;
-
             OrganizationState = savedState.OrganizationState;
 
             // Finished unique tasks are pruned from the fresh task list. Remove on a null result

@@ -153,12 +153,10 @@ namespace DLC.NGO
         [ConditionDescription(isArg4Hidden:true)]
         public bool DoesOrganizationHasCooldownOnTasks(string uselessString, float uselessFloat, bool hasCooldown, string organizationId)
         {
-            bool result = false;
-
             Organization organization = NgoManager.Instance.GetOrganization(organizationId);
             int currDay = GlobalManager.Instance.timer.CurrTime;
 
-            result = currDay < organization.DayWhenNextTaskPickIsAvailable;
+            bool result = currDay < organization.DayWhenNextTaskPickIsAvailable;
 
             return result == hasCooldown;
         }
