@@ -96,7 +96,7 @@ namespace DLC.NGO
 
                 // Value is treated as a fraction of the full range. Example: 0.05 × 100 adds 5
                 // relation.
-                organization.RelationWithPlayer += value.Value*100;
+                organization.RelationWithPlayer += value.Value*Organization.MAX_RELATION;
             }
         }
 
